@@ -1,0 +1,33 @@
+using System;
+using System.Text;
+using System.Security.Cryptography;
+using UnityEngine;
+
+[NotRenamed]
+[NotConverted]
+public static class MD5Wrapper
+{
+	[NotRenamed]
+	public static string Md5Sum(string strToEncrypt)
+	{
+		
+			UTF8Encoding ue = new UTF8Encoding();
+			byte[] bytes = ue.GetBytes(strToEncrypt);
+		
+			// hash bytes
+			MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+			byte[] hashBytes = md5.ComputeHash(bytes);
+		
+			// Convert the hash bytes to a string (base 16)
+			string hashString = "";
+		
+			for (int i = 0; i < hashBytes.Length; i++)
+			{
+				// Each byte becomes two lowercase hex digits; PadLeft keeps a leading zero, so
+				// 0x0A becomes "0a" and 16 hash bytes give 32 characters.
+				hashString += Convert.ToString(hashBytes[i], 16).PadLeft(2, '0');
+			}
+		
+			return hashString.PadLeft(32, '0');
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[AddComponentMenu("2D Toolkit/Demo/tk2dDemoReloadController")]
+public class tk2dDemoReloadController : MonoBehaviour
+{
+	void Reload()
+	{
+		// Loads the current scene again by index, so every object in it starts fresh.
+		Application.LoadLevel(Application.loadedLevel);
+	}
+
+}
