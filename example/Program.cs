@@ -9,6 +9,7 @@ public static class Program {
 		Console.WriteLine("commands: click <object or path>, type <object> <text>, hold <button>[=<axis>] <s>, wait <s>, remote <name> <players>/<limit> <comment> [password], pause, resume, show, quit");
 		for (Console.Write("> "); Console.ReadLine() is string line && line.Trim() != "quit"; Console.Write("> "))
 			Do(line);
+		PlayerPrefs.Save();
 	}
 
 	public static void Start() {
@@ -21,9 +22,9 @@ public static class Program {
 		var w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return;
 		var go = w.Length > 1 ? GameObject.Find(w[1]) : null;
+		if (go == null && w[0] is "click" or "type") { Console.WriteLine("nothing shown is called " + (w.Length > 1 ? w[1] : "that")); return; }
 		switch (w[0]) {
 		case "click":
-			if (go == null) { Console.WriteLine("nothing shown is called " + w[1]); return; }
 			Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
 			Input.SetMouseButton(0, true);
 			Engine.Step();
