@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 
 namespace Holoville.HOTween {
-	public enum EaseType { Linear, EaseInOutQuad, EaseOutCubic }
+	public enum EaseType { EaseInOutQuad, EaseOutCubic }
 	public enum LoopType { Restart, Yoyo }
 
 	public class TweenParms {
@@ -29,8 +29,7 @@ namespace Holoville.HOTween {
 			bool done = parms.loops >= 0 && loop >= parms.loops;
 			float t = done ? 1 : elapsed / duration - loop;
 			if (parms.loopType == LoopType.Yoyo && (done ? parms.loops - 1 : loop) % 2 == 1) t = 1 - t;
-			t = parms.ease == EaseType.EaseInOutQuad ? (t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t))
-				: parms.ease == EaseType.EaseOutCubic ? 1 - (1 - t) * (1 - t) * (1 - t) : t;
+			t = parms.ease == EaseType.EaseInOutQuad ? (t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t)) : 1 - (1 - t) * (1 - t) * (1 - t);
 			foreach (var f in fields)
 				f.field.SetValue(target, f.from is float a ? (object)(a + ((float)f.to - a) * t) : Vector3.Lerp((Vector3)f.from, (Vector3)f.to, t));
 			return !done;

@@ -23,7 +23,6 @@ public abstract class Part : Object {
 	public Transform transform => go?.tr;
 	public string tag { get => go.tg; set => go.tg = value; }
 	public T GetComponent<T>() => go.comps.OfType<T>().FirstOrDefault();
-	public T GetComponentInChildren<T>() => !go.activeInHierarchy ? default : GetComponent<T>() ?? go.tr.kids.Select(k => k.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
 	public Collider collider => GetComponent<Collider>(); public Rigidbody rigidbody => GetComponent<Rigidbody>();
 	public NetworkView networkView => GetComponent<NetworkView>(); public AudioSource audio => GetComponent<AudioSource>();
 	public HingeJoint hingeJoint => GetComponent<HingeJoint>(); public Camera camera => GetComponent<Camera>();
@@ -57,7 +56,6 @@ public class MonoBehaviour : Behaviour {
 	public Coroutine StartCoroutine(IEnumerator e) => Co(this, e, null);
 	public Coroutine StartCoroutine(string name, object arg = null) => Find(GetType(), name, false) is { } m && Call(this, m, [arg]) is IEnumerator e ? Co(this, e, name) : null;
 	public void StopCoroutine(string name) { foreach (var c in cos) if (c.m == (object)this && (name == null || c.n == name)) c.done = true; }
-	public void StopAllCoroutines() => StopCoroutine(null);
 }
 
 public class Coroutine { internal MonoBehaviour m; internal IEnumerator e; internal string n; internal float until; internal int frame; internal bool done; }
@@ -75,9 +73,6 @@ public class Transform : Component, IEnumerable {
 	}
 	public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 	public Vector3 right => rotation * Vector3.right;
-	public Vector3 up => rotation * Vector3.up;
-	public int childCount => kids.Count;
-	public Transform GetChild(int index) => kids[index];
 	public Transform FindChild(string name) => kids.Find(k => k.name == name);
 	public Transform Find(string path) => path.Split('/').Aggregate(this, (t, s) => t?.FindChild(s));
 	public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
@@ -212,7 +207,7 @@ public static class Application {
 	public static void LoadLevel(string name) => LoadLevel(scenes.FindIndex(s => s.n == name));
 }
 
-public static class Time { public static float deltaTime, time, timeScale = 1; public static float fixedDeltaTime => step; }
+public static class Time { public static float deltaTime, time, timeScale = 1; }
 
 public static class Input {
 	static HashSet<string> held = new(), now = new(), was = new(); static Dictionary<string, float> axes = new();
@@ -227,5 +222,4 @@ public static class Input {
 	public static float GetAxisRaw(string name) => axes.GetValueOrDefault(name);
 	public static bool GetMouseButton(int b) => GetButton("#m" + b);
 	public static bool GetMouseButtonDown(int b) => GetButtonDown("#m" + b);
-	public static bool GetMouseButtonUp(int b) => was.Contains("#m" + b) && !now.Contains("#m" + b);
 }

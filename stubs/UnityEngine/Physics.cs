@@ -4,14 +4,13 @@ namespace UnityEngine;
 
 public static class Mathf {
 	public const float PI = MathF.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI;
-	public static float Abs(float f) => Math.Abs(f); public static float Sqrt(float f) => MathF.Sqrt(f);
+	public static float Abs(float f) => Math.Abs(f);
 	public static T Max<T>(T a, T b) where T : IComparable<T> => a.CompareTo(b) < 0 ? b : a;
 	public static T Min<T>(T a, T b) where T : IComparable<T> => a.CompareTo(b) > 0 ? b : a;
 	public static T Clamp<T>(T v, T min, T max) where T : IComparable<T> => Max(min, Min(v, max));
 	public static float Clamp01(float v) => Clamp(v, 0, 1);
 	public static float Sign(float f) => f >= 0 ? 1 : -1;
 	public static int RoundToInt(float f) => (int)Math.Round(f);
-	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 }
 
 public struct Vector3 {
@@ -19,8 +18,7 @@ public struct Vector3 {
 	public Vector3(float x, float y, float z = 0) => (this.x, this.y, this.z) = (x, y, z);
 	internal Vector3(NV v) : this(v.X, v.Y, v.Z) { }
 	internal NV N => new(x, y, z);
-	public static readonly Vector3 zero = new(0, 0), one = new(1, 1, 1), up = new(0, 1), down = new(0, -1), right = new(1, 0), left = new(-1, 0),
-		forward = new(0, 0, 1), back = new(0, 0, -1);
+	public static readonly Vector3 zero = new(0, 0), one = new(1, 1, 1), up = new(0, 1), down = new(0, -1), right = new(1, 0), forward = new(0, 0, 1);
 	public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.N + b.N);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.N - b.N);
 	public static Vector3 operator -(Vector3 a) => new(-a.N);
@@ -70,8 +68,8 @@ public struct Color {
 	public Color(float r, float g, float b, float a = 1) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
 	Color(Vector4 v) : this(v.X, v.Y, v.Z, v.W) { }
 	Vector4 N => new(r, g, b, a);
-	public static readonly Color white = new(1, 1, 1), black = new(0, 0, 0), red = new(1, 0, 0), green = new(0, 1, 0), blue = new(0, 0, 1),
-		yellow = new(1, 0.92f, 0.016f), cyan = new(0, 1, 1), magenta = new(1, 0, 1), grey = new(0.5f, 0.5f, 0.5f), clear = new(0, 0, 0, 0);
+	public static readonly Color white = new(1, 1, 1), red = new(1, 0, 0), green = new(0, 1, 0), blue = new(0, 0, 1),
+		yellow = new(1, 0.92f, 0.016f), cyan = new(0, 1, 1), magenta = new(1, 0, 1);
 	public static Color operator *(Color p, Color q) => new(p.N * q.N);
 	public static Color operator *(Color p, float f) => new(p.N * f);
 	public static bool operator ==(Color p, Color q) => (p.N - q.N).LengthSquared() < 1e-9f;
@@ -85,17 +83,17 @@ public struct Ray {
 }
 
 public struct RaycastHit {
-	public Collider collider; public float distance; public Vector3 normal, point;
+	public Collider collider; public float distance; public Vector3 normal;
 	public Transform transform => collider?.transform;
 }
 
-public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+public enum ForceMode { Force, Impulse }
 
 public class Rigidbody : Component {
 	public float mass = 1, drag, angularDrag = 0.05f;
 	public Vector3 velocity, angularVelocity;
 	public bool isKinematic, useGravity = true;
-	Vector3 Dv(Vector3 f, ForceMode m) => isKinematic ? default : (m == 0 || m == ForceMode.Impulse ? f / mass : f) * (m < ForceMode.Impulse ? Time.deltaTime : 1);
+	Vector3 Dv(Vector3 f, ForceMode m) => isKinematic ? default : f / mass * (m == ForceMode.Force ? Time.deltaTime : 1);
 	public void AddForce(Vector3 f, ForceMode m = 0) => velocity += Dv(f, m);
 	public void AddTorque(Vector3 f, ForceMode m = 0) => angularVelocity += Dv(f, m);
 	internal void Move(float dt) {
@@ -177,7 +175,7 @@ public static class Physics {
 			NV t1 = (m - h - o) / v, t2 = (m + h - o) / v, near = NV.Min(t1, t2), far = NV.Max(t1, t2);
 			int ax = Top(near); float tn = near[ax];
 			if (!(tn > 0 && tn <= MathF.Min(far.X, MathF.Min(far.Y, far.Z)) && tn <= max) || hit.collider && tn >= hit.distance) continue;
-			hit = new RaycastHit { collider = c, distance = tn, point = origin + dir * tn, normal = v[ax] > 0 ? -axes[ax] : axes[ax] };
+			hit = new RaycastHit { collider = c, distance = tn, normal = v[ax] > 0 ? -axes[ax] : axes[ax] };
 		}
 		return hit.collider;
 	}

@@ -4,9 +4,9 @@ namespace UnityEngine;
 
 public record struct NetworkPlayer { internal int id; public override string ToString() => "" + id; }
 public struct NetworkViewID { internal int id; }
-public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
-public enum NetworkConnectionError { NoError, InvalidPassword, ConnectionFailed }
-public enum NetworkDisconnection { LostConnection, Disconnected }
+public enum RPCMode { Server, Others, All, AllBuffered }
+public enum NetworkConnectionError { NoError, InvalidPassword }
+public enum NetworkDisconnection { Disconnected }
 
 public class NetworkView : Behaviour {
 	public NetworkViewID viewID => new() { id = id };
@@ -57,13 +57,11 @@ public static class MasterServer {
 	public static void UnregisterHost() { games.Remove(mine); mine = null; }
 	public static void RequestHostList(string type) => got = games.Where(g => g.gameType == type).ToArray();
 	public static HostData[] PollHostList() => got;
-	public static void ClearHostList() => got = new HostData[0];
-	internal static void Clear() { games.Clear(); ClearHostList(); mine = null; }
+	internal static void Clear() { games.Clear(); got = new HostData[0]; mine = null; }
 }
 
 public class Camera : Behaviour {
 	public float orthographicSize = 5;
-	public bool orthographic => true;
 	public float aspect => (float)Screen.width / Screen.height;
 	public static Camera main => Comps<Camera>().Where(c => c.enabled).OrderBy(c => c.tag != "MainCamera").FirstOrDefault();
 	public Ray ScreenPointToRay(Vector3 s) {
@@ -79,7 +77,7 @@ public class Camera : Behaviour {
 public class AudioClip : Object { }
 public class AudioListener : Behaviour { public static bool pause; }
 public class AudioSource : Behaviour {
-	public AudioClip clip; public float volume = 1, maxDistance = 500; public bool loop;
+	public AudioClip clip; public float volume = 1, maxDistance = 500;
 	public void Play() { if (enabled) Say(clip ? clip.name : name); }
 	public static void PlayClipAtPoint(AudioClip clip, Vector3 at, float volume = 1) => Say(clip?.name);
 	static void Say(string n) { if (!AudioListener.pause) Debug.Log("sound: " + n); }
@@ -93,7 +91,6 @@ public static class PlayerPrefs {
 	public static void SetInt(string key, int value) => D[key] = value;
 	public static bool HasKey(string key) => D.ContainsKey(key);
 	public static void Save() => File.WriteAllLines(path, D.Select(p => p.Key + "=" + p.Value));
-	public static void DeleteAll() => D.Clear();
 }
 
 public static class Random {

@@ -31,24 +31,24 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 	public tk2dSpriteAnimationClip[] clips = new tk2dSpriteAnimationClip[0];
 	public tk2dSpriteAnimationClip CurrentClip { get; private set; }
 	public float ClipFps;
-	public bool Playing { get; private set; }
+	bool playing;
 	float frame;
 
 	public void Play(string name) {
 		CurrentClip = System.Array.Find(clips, c => c.name == name);
-		Playing = CurrentClip != null;
-		if (Playing) ClipFps = CurrentClip.fps;
+		playing = CurrentClip != null;
+		if (playing) ClipFps = CurrentClip.fps;
 		frame = 0;
 	}
-	public void Stop() { Playing = false; }
-	public bool IsPlaying(string name) { return Playing && CurrentClip.name == name; }
+	public void Stop() { playing = false; }
+	public bool IsPlaying(string name) { return playing && CurrentClip.name == name; }
 
 	void Update() {
-		if (!Playing) return;
+		if (!playing) return;
 		frame += ClipFps * Time.deltaTime;
 		if (frame >= CurrentClip.frames) {
 			if (CurrentClip.loop) frame %= CurrentClip.frames;
-			else Playing = false;
+			else playing = false;
 		}
 	}
 }
