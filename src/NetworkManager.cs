@@ -26,8 +26,13 @@ public class NetworkManager : MonoBehaviour {
 
 	public void StartServer(){
 		string password = serverPassword.gameObject.activeSelf ? serverPassword.text : string.Empty;
-		Network.incomingPassword = password == string.Empty ? string.Empty : MD5Wrapper.Md5Sum(password);
+		Network.incomingPassword = Hash(password);
 		Network.InitializeServer(GameManager.instance.maxPlayers - 1, port, false);
+	}
+
+	//host and joiner hash the same way, so an empty password stays empty on both sides
+	static string Hash(string password){
+		return password == string.Empty ? string.Empty : MD5Wrapper.Md5Sum(password);
 	}
 
 	void OnServerInitialized(){
@@ -66,7 +71,7 @@ public class NetworkManager : MonoBehaviour {
 	}
 
 	public void JoinServer(HostData host, string password, bool fromPopUp){
-		Network.Connect(host, password == string.Empty ? string.Empty : MD5Wrapper.Md5Sum(password));
+		Network.Connect(host, Hash(password));
 	}
 
 	void OnConnectedToServer(){
