@@ -15,6 +15,7 @@ public class FPSCounter : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		if (Time.deltaTime <= 0.0f) return;
 		timeleft -= Time.deltaTime;
 		// Adds this frame's rate scaled by timeScale. Every updateInterval seconds fps becomes the
 		// mean of these, and the sums restart.

@@ -532,7 +532,7 @@ public class Player : MonoBehaviour {
 		
 		ChangeStats(ref playerStats.totalKicks, playerStats.totalKicks.total+1);
 		
-		playerStats.bikeKick.total++;
+		ChangeStats(ref playerStats.bikeKick, playerStats.bikeKick.total+1);
 		
 		setAirSpree();
 	}

@@ -53,6 +53,7 @@ public class StatsMenu : MonoBehaviour
             totalList.text += "calculating...\n";
         }
         
+        GameManager.instance.ResetStatsPointer -= ResetStats;
         GameManager.instance.ResetStatsPointer += ResetStats;
 	}
 
