@@ -165,7 +165,7 @@ public class Player : MonoBehaviour {
 	{
 		if(isBot)
 		{
-			if(Network.player == thisPlayer && Network.isServer && Network.isServer)
+			if(Network.player == thisPlayer && Network.isServer)
 			{
 				// Bot handicap: a team that leads moves less often. A lead of 2 gives 7 - 4 = 3,
 				// so it skips 1 in 3 frames; a deficit of 3 gives 13, skipping 1 in 13. The clamp
