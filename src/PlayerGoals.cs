@@ -85,7 +85,7 @@ public class PlayerGoals : MonoBehaviour {
 	
 	void CheckPlayers(){
 		if(TeamAGoalsQueue.Count > 0){
-			PlayerGoal x = (PlayerGoal)TeamAGoalsQueue.Peek();
+			PlayerGoal x = TeamAGoalsQueue.Peek();
 			// Only the head is checked; entries are enqueued in time order, so the head is always
 			// the oldest. At most one entry expires per frame per team.
 			if(x.currTime > 3){			
@@ -94,7 +94,7 @@ public class PlayerGoals : MonoBehaviour {
 		}
 
 		if(TeamBGoalsQueue.Count > 0){
-			PlayerGoal x = (PlayerGoal)TeamBGoalsQueue.Peek();
+			PlayerGoal x = TeamBGoalsQueue.Peek();
 			if(x.currTime > 3){			
 				RemovePlayer(ref TeamBGoalsQueue);
 			}
