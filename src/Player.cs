@@ -270,17 +270,17 @@ public class Player : MonoBehaviour {
 	
 	void SetPlayerColor()
 	{
-		Color dummyColor;
+		Color teamColor;
 		
 		if(thisGameObject.layer == 9)
-			dummyColor = GameManager.instance.player1Color;
+			teamColor = GameManager.instance.player1Color;
 		else
-			dummyColor = GameManager.instance.player2Color;
+			teamColor = GameManager.instance.player2Color;
 
 		if(this == GameManager.instance.thisPlayer || (GameManager.instance.thisPlayer != null && thisGameObject.layer != GameManager.instance.thisPlayer.thisGameObject.layer))
-			sprite.color = dummyColor;
+			sprite.color = teamColor;
 		else
-			sprite.color = dummyColor*new Color(0.4f, 0.4f, 0.4f, 1f);
+			sprite.color = teamColor*new Color(0.4f, 0.4f, 0.4f, 1f);
 		
 		playerNameText.color = sprite.color;
 	}
